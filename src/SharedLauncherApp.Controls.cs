@@ -130,7 +130,7 @@ internal sealed class ToggleSwitch : CheckBox
         {
             if (Checked)
             {
-                using var tb = new LinearGradientBrush(track, Theme.Ember, Theme.EmberLo, 0);
+                using var tb = new LinearGradientBrush(track, Theme.Ember, Theme.EmberLo, 0f);
                 g.FillPath(tb, rail);
             }
             else
@@ -300,7 +300,7 @@ internal sealed class GradientProgress : Control
         using var path = Theme.RoundRect(bar, h / 2);
         // The gradient spans the whole track, not the bar, so a given spot keeps its colour as the
         // bar grows. Math.Max keeps the brush rectangle from having zero width.
-        using (var fillBrush = new LinearGradientBrush(new RectangleF(track.X, 0, Math.Max(track.Width, 1), 1), Theme.Ember, Theme.Gold, 0))
+        using (var fillBrush = new LinearGradientBrush(new RectangleF(track.X, 0, Math.Max(track.Width, 1), 1), Theme.Ember, Theme.Gold, 0f))
             g.FillPath(fillBrush, path);
         using var sheen = new SolidBrush(Theme.WithAlpha(Color.White, 110));
         // A 6 px highlight, inset 2 px, rides the leading end of the bar.
