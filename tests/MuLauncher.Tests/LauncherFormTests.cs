@@ -35,6 +35,19 @@ public sealed class LauncherFormTests : IDisposable
     }
 
     [Fact]
+    public void OtherLoadedSize_ChecksNoSegment_AndIsSavedUnchanged()
+    {
+        string configPath = Path.Combine(_dir, "config.ini");
+        File.WriteAllLines(configPath, new[] { "[Window]", "Width=1600", "Height=900" });
+        using var form = new LauncherForm(new LauncherConfig(), configPath, RememberedPath);
+        form.Show();
+
+        Assert.DoesNotContain(form.Controls.OfType<SegmentButton>(), s => s.Checked);
+        Find<CyberButton>(form, "GUARDAR").PerformClick();
+        Assert.Equal(("1600", "900"), (IniFile.TryGetValue(configPath, "Window", "Width"), IniFile.TryGetValue(configPath, "Window", "Height")));
+    }
+
+    [Fact]
     public void Guardar_WhenConfigCannotBeWritten_ShowsTheFailure()
     {
         using var form = new LauncherForm(new LauncherConfig(), Path.Combine(_dir, "missing", "config.ini"), RememberedPath);
