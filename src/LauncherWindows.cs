@@ -74,7 +74,9 @@ internal sealed class DiscordButton : Button
     /// </summary>
     private static readonly Lazy<Bitmap?> Logo = new(() =>
     {
-        using Stream? stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MuLauncher.Assets.discord.png");
+        // GDI+ reads the bitmap from its stream for as long as the bitmap lives, so the stream
+        // stays open.
+        Stream? stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MuLauncher.Assets.discord.png");
         return stream == null ? null : new Bitmap(stream);
     });
 
