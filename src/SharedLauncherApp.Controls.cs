@@ -329,7 +329,8 @@ internal sealed class StatusPill : Control
         Text = text;
         AccessibleName = text;
         // Width = text + 46: the text starts at 34, leaving 12 px on the right.
-        int measured = TextRenderer.MeasureText(text, Theme.Ui(9.5f), new Size(int.MaxValue, 32),
+        using var font = Theme.Ui(9.5f);
+        int measured = TextRenderer.MeasureText(text, font, new Size(int.MaxValue, 32),
             TextFormatFlags.NoPadding).Width;
         Width = measured + 46;
         // With RightEdge set, the pill grows leftward and keeps its right side fixed; at 0, Left
