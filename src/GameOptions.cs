@@ -25,7 +25,7 @@ internal sealed class GameOptions
     {
         var remembered = ReadRemembered(rememberedPath);
         // A missing or unparsable volume falls back to 5. Otherwise it is clamped to 0..10, where
-        // 0 means muted.
+        // 0 turns that level off and both at 0 mean muted.
         int soundFile = ParseInt(IniFile.TryGetValue(configPath, "Audio", "SoundVolume"), 5, 0, MaxVolume);
         int musicFile = ParseInt(IniFile.TryGetValue(configPath, "Audio", "MusicVolume"), 5, 0, MaxVolume);
         return new GameOptions
@@ -36,8 +36,8 @@ internal sealed class GameOptions
             Width = ParseInt(IniFile.TryGetValue(configPath, "Window", "Width"), DefaultWidth, 640, 7680),
             Height = ParseInt(IniFile.TryGetValue(configPath, "Window", "Height"), DefaultHeight, 480, 4320),
             SoundOn = soundFile > 0 || musicFile > 0,
-            SoundVolume = soundFile > 0 ? soundFile : remembered.Sound,
-            MusicVolume = musicFile > 0 ? musicFile : remembered.Music,
+            SoundVolume = soundFile > 0 || musicFile > 0 ? soundFile : remembered.Sound,
+            MusicVolume = soundFile > 0 || musicFile > 0 ? musicFile : remembered.Music,
         };
     }
 

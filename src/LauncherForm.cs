@@ -96,10 +96,11 @@ internal sealed class LauncherForm : Form
         void AddStep(string text, int left, int delta)
         {
             var button = new CyberButton { Text = text, Bounds = new Rectangle(left, top - 4, 48, 48) };
-            // El 0 es del interruptor de Sonido: los botones se mueven en 1..MaxVolume.
+            // El 0 es del interruptor de Sonido: los botones se mueven en 1..MaxVolume, y un 0 leido
+            // del .ini solo sube con +.
             button.Click += (_, _) =>
             {
-                set(Math.Clamp(get() + delta, 1, GameOptions.MaxVolume));
+                set(Math.Clamp(get() + delta, Math.Min(get(), 1), GameOptions.MaxVolume));
                 bar.Value = (double)get() / GameOptions.MaxVolume;
             };
             _levelButtons.Add(button);

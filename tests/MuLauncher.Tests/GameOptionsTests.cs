@@ -28,7 +28,7 @@ public sealed class GameOptionsTests : IDisposable
 
         File.WriteAllLines(ConfigPath, new[] { "[Window]", "Width=wide", "[Audio]", "SoundVolume=-3" });
         options = GameOptions.Load(ConfigPath, RememberedPath);
-        Assert.Equal((1024, 5), (options.Width, options.SoundVolume));
+        Assert.Equal((1024, 0), (options.Width, options.SoundVolume));
     }
 
     [Theory]
