@@ -121,7 +121,7 @@ internal sealed class LauncherConfig
                     webUrl = s;
             }
         }
-        catch (Exception ex) when (ex is IOException or JsonException or UnauthorizedAccessException)
+        catch (Exception ex) when (ex is IOException or JsonException or InvalidOperationException or UnauthorizedAccessException)
         {
             // Un launcher.json mal escrito deja el valor por defecto.
         }
