@@ -28,6 +28,7 @@ internal sealed class GameOptions
         // 0 turns that level off and both at 0 mean muted.
         int soundFile = ParseInt(IniFile.TryGetValue(configPath, "Audio", "SoundVolume"), 5, 0, MaxVolume);
         int musicFile = ParseInt(IniFile.TryGetValue(configPath, "Audio", "MusicVolume"), 5, 0, MaxVolume);
+        bool soundOn = soundFile > 0 || musicFile > 0;
         return new GameOptions
         {
             // El cliente lee "0"/"1" o "false"/"true"; lo que no sea un 0 ni un false deja el modo ventana.
@@ -35,9 +36,9 @@ internal sealed class GameOptions
                 || (w != "0" && !w.Equals("false", StringComparison.OrdinalIgnoreCase)),
             Width = ParseInt(IniFile.TryGetValue(configPath, "Window", "Width"), DefaultWidth, 640, 7680),
             Height = ParseInt(IniFile.TryGetValue(configPath, "Window", "Height"), DefaultHeight, 480, 4320),
-            SoundOn = soundFile > 0 || musicFile > 0,
-            SoundVolume = soundFile > 0 || musicFile > 0 ? soundFile : remembered.Sound,
-            MusicVolume = soundFile > 0 || musicFile > 0 ? musicFile : remembered.Music,
+            SoundOn = soundOn,
+            SoundVolume = soundOn ? soundFile : remembered.Sound,
+            MusicVolume = soundOn ? musicFile : remembered.Music,
         };
     }
 
