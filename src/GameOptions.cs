@@ -13,8 +13,8 @@ internal sealed class GameOptions
     public int Width { get; set; } = DefaultWidth;
     public int Height { get; set; } = DefaultHeight;
     public bool SoundOn { get; set; } = true;
-    public int SoundVolume { get; set; } = 5;
-    public int MusicVolume { get; set; } = 5;
+    public int SoundVolume { get; set; } = DefaultVolume;
+    public int MusicVolume { get; set; } = DefaultVolume;
 
     public const int DefaultWidth = 1024;
     public const int DefaultHeight = 768;
@@ -26,8 +26,8 @@ internal sealed class GameOptions
         var remembered = ReadRemembered(rememberedPath);
         // A missing or unparsable volume falls back to 5. Otherwise it is clamped to 0..10, where
         // 0 turns that level off and both at 0 mean muted.
-        int soundFile = ParseInt(IniFile.TryGetValue(configPath, "Audio", "SoundVolume"), 5, 0, MaxVolume);
-        int musicFile = ParseInt(IniFile.TryGetValue(configPath, "Audio", "MusicVolume"), 5, 0, MaxVolume);
+        int soundFile = ParseInt(IniFile.TryGetValue(configPath, "Audio", "SoundVolume"), DefaultVolume, 0, MaxVolume);
+        int musicFile = ParseInt(IniFile.TryGetValue(configPath, "Audio", "MusicVolume"), DefaultVolume, 0, MaxVolume);
         bool soundOn = soundFile > 0 || musicFile > 0;
         return new GameOptions
         {
