@@ -1,7 +1,5 @@
 using System.Drawing.Drawing2D;
 using System.Reflection;
-using System.Text.Json;
-using System.Text.Json.Serialization;
 
 namespace MuLauncher;
 
