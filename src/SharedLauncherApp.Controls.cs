@@ -422,8 +422,7 @@ internal sealed class LauncherUpdateNotice : Button
         // Gold accent, the non-mandatory case, uses GoldHi text; the red mandatory accent uses
         // Ink.
         using var tb = new SolidBrush(_accent == Theme.Gold ? Theme.GoldHi : Theme.Ink);
-        var fmt = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
-        using (fmt)
-            g.DrawString(Text, font, tb, new RectangleF(0, 0, Width, Height), fmt);
+        using var fmt = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+        g.DrawString(Text, font, tb, new RectangleF(0, 0, Width, Height), fmt);
     }
 }
